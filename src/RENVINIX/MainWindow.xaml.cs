@@ -18,7 +18,7 @@ namespace RENVINIX
     public partial class MainWindow : Window
     {
         private List<string> sm3files = new List<string>();
-        private string Sm3DLl = "";
+        private string sm3ExePath = "";
         private string tempFile = Path.GetTempPath();
         public MainWindow()
         {
@@ -27,12 +27,12 @@ namespace RENVINIX
             try
             {
                 byte[] d = Properties.Resources.SM3;
-                Sm3DLl = System.Environment.CurrentDirectory + "\\SM3.exe";
+                sm3ExePath = System.Environment.CurrentDirectory + "\\SM3.exe";
                 if (Directory.Exists(tempFile))
                 {
-                    Sm3DLl = Path.Combine(tempFile, "SM3.exe");
+                    sm3ExePath = Path.Combine(tempFile, "SM3.exe");
                 }
-                using (FileStream fsDest = new FileStream(Sm3DLl, FileMode.Create))
+                using (FileStream fsDest = new FileStream(sm3ExePath, FileMode.Create))
                 {
                     fsDest.Write(d, 0, d.Length);
                 }
@@ -73,13 +73,13 @@ namespace RENVINIX
                         _sm3Outres.Text += i + "文件不存在\n";
                         continue;
                     }
-                    if (File.Exists(Sm3DLl))
+                    if (File.Exists(sm3ExePath))
                     {
                         try
                         {
                             string arguments = "\"" + i + "\"";
 
-                            string outputString = cmdFunc(Sm3DLl, arguments);
+                            string outputString = cmdFunc(sm3ExePath, arguments);
                             string[] outputStr = outputString.Split('\n');
                             string sm3 = "";
                             foreach (string s in outputStr)
