@@ -19,7 +19,7 @@ namespace RENVINIX
     {
         private List<string> sm3files = new List<string>();
         private string sm3ExePath = "";
-        private string tempFile = Path.GetTempPath();
+        private string tempPath = Path.GetTempPath();
         public MainWindow()
         {
             InitializeComponent();
@@ -28,9 +28,9 @@ namespace RENVINIX
             {
                 byte[] d = Properties.Resources.SM3;
                 sm3ExePath = System.Environment.CurrentDirectory + "\\SM3.exe";
-                if (Directory.Exists(tempFile))
+                if (Directory.Exists(tempPath))
                 {
-                    sm3ExePath = Path.Combine(tempFile, "SM3.exe");
+                    sm3ExePath = Path.Combine(tempPath, "SM3.exe");
                 }
                 using (FileStream fsDest = new FileStream(sm3ExePath, FileMode.Create))
                 {
